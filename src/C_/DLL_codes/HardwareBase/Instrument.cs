@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using JH.CommBase;
-using DBCommands;
 using FileManager;
-using CommandStringFormatter;
 using CommonTypesParms;
 
 namespace HardwareBase
