@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Threading;
 using CommonTypesParms;
 using FileManager;
 using HardwareBase;
@@ -7,27 +9,96 @@ using Xunit;
 
 namespace HardwareBase.Tests
 {
-    // Firmware commands of an instrument, run on the command thread
+    // Firmware commands of an instrument, run on the command thread against
+    // the firmware stand-in on FIRMWARE_PORT (stubs/with-firmware)
     public class InstrumentTests
     {
         // Log file of one test
         private readonly string logFile = Path.GetTempFileName();
 
+        // End state handed to commandEndMethod, and its signal
+        private hardwareState? endState = null;
+        private readonly ManualResetEvent ended = new ManualResetEvent(false);
+
+        // An instrument on the firmware stand-in whose end of command is recorded
+        private Instrument NewInstrument()
+        {
+            Instrument instrument = new Instrument();
+            instrument.files = new fileManager(logFile);
+            instrument.firmwareComm = new comPort(Environment.GetEnvironmentVariable("FIRMWARE_PORT"), 9600, instrument.files);
+            instrument.commandEndMethod = state => { endState = state; ended.Set(); };
+            return instrument;
+        }
+
         // A command that no firmware answers ends in Error, and is logged
         [Fact]
         public void CommandWithNoAnswerEndsInError()
         {
-            fileManager files = new fileManager(logFile);
-            comPort com = new comPort("/dev/no-such-port", 9600, files);
-            hardwareState? end = null;
+            comPort com = new comPort("/dev/no-such-port", 9600, new fileManager(logFile));
             Instrument.FirmwareThreadCommunication ftc =
                 new Instrument.FirmwareThreadCommunication("MOVE 10", "?", "READY", com, 5000);
-            ftc.commandEndMethod = state => end = state;
+            ftc.commandEndMethod = state => endState = state;
 
             ftc.FirmwareCommandThread();
 
-            Assert.Equal(hardwareState.Error, end);
+            Assert.Equal(hardwareState.Error, endState);
             Assert.Contains("FW_COMM_0048", File.ReadAllText(logFile));
+        }
+
+        // An action, then status queries until the expected answer, ends Idle
+        [Fact]
+        public void CommandEndsIdleOnExpectedAnswer()
+        {
+            Instrument instrument = NewInstrument();
+
+            Assert.True(instrument.SendCommandToFirmware("MOVE 10", "?", "READY MOVE 10", 5000));
+
+            Assert.True(ended.WaitOne(10000));
+            Assert.Equal(hardwareState.Idle, endState);
+        }
+
+        // An expected answer that never comes ends in Error on time-out, and is logged
+        [Fact]
+        public void CommandTimesOutInError()
+        {
+            Instrument instrument = NewInstrument();
+
+            instrument.SendCommandToFirmware("MOVE 10", "?", "DONE", 1500);
+
+            Assert.True(ended.WaitOne(10000));
+            Assert.Equal(hardwareState.Error, endState);
+            Assert.Contains("FW_COMM_0049", File.ReadAllText(logFile));
+        }
+
+        // A thread end condition that holds ends the command Idle, whatever the answer
+        [Fact]
+        public void ThreadEndConditionEndsIdle()
+        {
+            Instrument instrument = NewInstrument();
+            Instrument.FirmwareThreadCommunication ftc =
+                new Instrument.FirmwareThreadCommunication("MOVE 10", "?", "DONE", instrument.firmwareComm, 5000);
+            ftc.commandEndMethod = instrument.commandEndMethod;
+            ftc.threadEndCondition = expected => true;
+
+            ftc.FirmwareCommandThread();
+
+            Assert.Equal(hardwareState.Idle, endState);
+        }
+
+        // Killing a polling command ends its thread without calling commandEndMethod
+        [Fact]
+        public void KillCommandThreadEndsPollingCommand()
+        {
+            Instrument instrument = NewInstrument();
+            instrument.SendCommandToFirmware("MOVE 10", "?", "DONE", 60000);
+            Thread thread = Instrument.commandThread;
+            Thread.Sleep(1500);
+
+            instrument.KillCommandThread();
+
+            Assert.True(thread.Join(5000));
+            Assert.Null(endState);
+            Assert.Contains("FW_COMM_9005", File.ReadAllText(logFile));
         }
     }
 }

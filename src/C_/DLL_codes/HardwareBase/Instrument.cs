@@ -234,6 +234,10 @@ namespace HardwareBase
 
         public virtual bool SendCommandToFirmware(string c1, string c2, string exp, int timerperiod)
         {
+            FirmwareThreadCommunication ftc = new FirmwareThreadCommunication(c1, c2, exp, firmwareComm, timerperiod);
+            ftc.commandEndMethod = commandEndMethod;
+            commandThread = new System.Threading.Thread(ftc.FirmwareCommandThread);
+            commandThread.Start();
             return true;
         }
         #endregion Class methods
