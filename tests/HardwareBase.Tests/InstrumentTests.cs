@@ -45,13 +45,18 @@ namespace HardwareBase.Tests
             Assert.Contains("FW_COMM_0048", File.ReadAllText(logFile));
         }
 
-        // An action, then status queries until the expected answer, ends Idle
+        // An action, then status queries until the expected answer, ends Idle,
+        // even when another instrument's command fails meanwhile
         [Fact]
         public void CommandEndsIdleOnExpectedAnswer()
         {
             Instrument instrument = NewInstrument();
+            Instrument unplugged = new Instrument();
+            unplugged.firmwareComm = new comPort("/dev/no-such-port", 9600, instrument.files);
 
             Assert.True(instrument.SendCommandToFirmware("MOVE 10", "?", "READY MOVE 10", 5000));
+            Thread.Sleep(500);
+            unplugged.SendCommandToFirmware("MOVE 10", "?", "READY MOVE 10", 5000);
 
             Assert.True(ended.WaitOne(10000));
             Assert.Equal(hardwareState.Idle, endState);
@@ -70,28 +75,35 @@ namespace HardwareBase.Tests
             Assert.Contains("FW_COMM_0049", File.ReadAllText(logFile));
         }
 
-        // A thread end condition that holds ends the command Idle, whatever the answer
-        [Fact]
-        public void ThreadEndConditionEndsIdle()
+        // A thread end condition that holds ends the command Idle, whatever the answer;
+        // one that throws ends it in Error
+        [Theory]
+        [InlineData(false, hardwareState.Idle)]
+        [InlineData(true, hardwareState.Error)]
+        public void ThreadEndConditionEndsCommand(bool throws, hardwareState expectedState)
         {
             Instrument instrument = NewInstrument();
             Instrument.FirmwareThreadCommunication ftc =
                 new Instrument.FirmwareThreadCommunication("MOVE 10", "?", "DONE", instrument.firmwareComm, 5000);
             ftc.commandEndMethod = instrument.commandEndMethod;
-            ftc.threadEndCondition = expected => true;
+            ftc.threadEndCondition = expected => throws ? throw new FormatException() : true;
 
             ftc.FirmwareCommandThread();
 
-            Assert.Equal(hardwareState.Idle, endState);
+            Assert.Equal(expectedState, endState);
         }
 
-        // Killing a polling command ends its thread without calling commandEndMethod
+        // Killing a polling command ends its thread without calling commandEndMethod,
+        // even after another instrument has sent a command
         [Fact]
         public void KillCommandThreadEndsPollingCommand()
         {
             Instrument instrument = NewInstrument();
+            Instrument unplugged = new Instrument();
+            unplugged.firmwareComm = new comPort("/dev/no-such-port", 9600, instrument.files);
             instrument.SendCommandToFirmware("MOVE 10", "?", "DONE", 60000);
-            Thread thread = Instrument.commandThread;
+            Thread thread = instrument.commandThread;
+            unplugged.SendCommandToFirmware("MOVE 10", "?", "DONE", 60000);
             Thread.Sleep(1500);
 
             instrument.KillCommandThread();

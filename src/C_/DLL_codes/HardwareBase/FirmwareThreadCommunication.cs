@@ -9,7 +9,7 @@ namespace HardwareBase
 {
     public partial class Instrument
     {
-        public static Thread commandThread = null;
+        public Thread commandThread = null;
         #region Thread controlling firmware communication
         // Thread class
         // Objects containing variables enabling firmware communication...
@@ -22,6 +22,8 @@ namespace HardwareBase
             public string expectedString = "";
             public comPort comm = null;
             private comPort.enmCOMMode ftcmode = comPort.enmCOMMode.connected;
+            // Flags of this command: it timed out, or a command got no answer
+            public bool timeoutFlag = false, commandSendError = false;
 
             #region Event callback methods
             // Delegate method for telling class user of end of command
@@ -197,6 +199,12 @@ namespace HardwareBase
                     comm.log.WriteToLog(ss);
                     comm.log.WriteToLog(exc.Message);
                     timeoutTimer.Dispose();
+                    // End in Error, unless KillCommandThread aborted the command
+                    if (!(exc is ThreadAbortException))
+                    {
+                        commandSendError = true;
+                        invokeThreadDelegate();
+                    }
                 }
 
             }
